@@ -1,0 +1,25 @@
+using System;
+using GoogleMobileAds.Api;
+
+namespace GoogleMobileAds.Common
+{
+    /// <summary>
+    /// Placement can be given as an AdPosition or as x, y integers. The lifecycle events match
+    /// those of IInterstitialClient.
+    /// </summary>
+    public interface INativeExpressAdClient
+    {
+        event EventHandler<EventArgs> OnAdLoaded;
+        event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        event EventHandler<EventArgs> OnAdOpening;
+        event EventHandler<EventArgs> OnAdClosed;
+        event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        void CreateNativeExpressAdView(string adUnitId, AdSize adSize, AdPosition position);
+        void CreateNativeExpressAdView(string adUnitId, AdSize adSize, int x, int y);
+        void LoadAd(AdRequest request);
+        void ShowNativeExpressAdView();
+        void HideNativeExpressAdView();
+        void DestroyNativeExpressAdView();
+    }
+}
