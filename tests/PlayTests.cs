@@ -22,7 +22,10 @@ public class PlayTests : GameTest {
         Play();
         GameObject spinner = Player;
         Rigidbody2D body = spinner.GetComponent<Rigidbody2D>();
-        Run("drag 100 1200 100 1100");
+        GameObject enemy = Enemies[0];
+        enemy.GetComponent<Collider2D>().radius = 0.4f;
+        Run("drag " + Pixel(enemy) + " 100 1100");
+        Assert.Equal(0f, enemy.GetComponent<Rigidbody2D>().velocity.magnitude);
         Assert.Equal(0f, body.velocity.magnitude);
 
         Run("drag " + Pixel(spinner) + " " + Pixel(spinner).Split(' ')[0] + " 400");

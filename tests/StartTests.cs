@@ -39,6 +39,7 @@ public class StartTests : GameTest {
         System.Environment.SetEnvironmentVariable("PARSE_DATA", folder);
         WaitFor(() => Log.Contains("AdMob banner shown"));
         System.Environment.SetEnvironmentVariable("PARSE_DATA", data);
+        Assert.Contains("AdMob banner shown", Log);
         Assert.False(Gui._crossDialog.activeSelf);
     }
 
