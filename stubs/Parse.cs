@@ -3,20 +3,29 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 
 namespace Parse {
     public class ParseObject {
-        readonly Dictionary<string, JsonElement> fields;
+        readonly Dictionary<string, object> fields;
 
-        internal ParseObject(Dictionary<string, JsonElement> fields) {
-            this.fields = fields;
+        internal ParseObject(string json) {
+            fields = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(json).ToDictionary(f => f.Key, f => Decode(f.Value));
         }
 
         public static ParseQuery<ParseObject> GetQuery(string className) => new ParseQuery<ParseObject>(className);
 
-        public T Get<T>(string key) => fields[key].Deserialize<T>();
+        public T Get<T>(string key) => (T)Convert.ChangeType(fields[key], typeof(T));
+
+        static object Decode(JsonElement value) => value.ValueKind switch {
+            JsonValueKind.True => true,
+            JsonValueKind.False => false,
+            JsonValueKind.Number => value.GetDouble(),
+            JsonValueKind.String => value.GetString(),
+            _ => null
+        };
     }
 
     public class ParseQuery<T> where T : ParseObject {
@@ -34,7 +43,7 @@ namespace Parse {
             if (!File.Exists(path)) {
                 throw new FileNotFoundException("Object not found: " + className + " " + objectId);
             }
-            return (T)new ParseObject(JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path)));
+            return (T)new ParseObject(File.ReadAllText(path));
         });
     }
 }

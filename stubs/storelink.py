@@ -5,6 +5,8 @@ import functools, http.server, os, subprocess, sys, threading, urllib.parse
 
 
 class Handler(http.server.SimpleHTTPRequestHandler):
+    protocol_version = "HTTP/1.1"
+
     def translate_path(self, path):
         return super().translate_path(urllib.parse.urlsplit(path).path)
 
@@ -14,6 +16,7 @@ class Handler(http.server.SimpleHTTPRequestHandler):
 
 folder = os.path.join(os.path.dirname(os.path.abspath(__file__)), "storelink")
 server = http.server.ThreadingHTTPServer(("127.0.0.1", 0), functools.partial(Handler, directory=folder))
+server.handle_error = lambda request, address: None  # a client that leaves without closing
 threading.Thread(target=server.serve_forever, daemon=True).start()
 env = dict(os.environ, http_proxy="http://127.0.0.1:%d" % server.server_port)
 sys.exit(subprocess.call(sys.argv[1:], env=env))

@@ -27,7 +27,7 @@ public abstract class GameTest {
 
     protected string Log => log.ToString();
     protected int Count(string text) => Log.Split(text).Length - 1;
-    protected static GUIController Gui => GUIController.instance;
+    protected static GUIController Gui => Find<GUIController>("GUIController");
     protected static GameObject[] Enemies => GameObject.FindGameObjectsWithTag("Enemy");
     protected static GameObject Player => GameObject.FindGameObjectWithTag("Player");
 

@@ -23,6 +23,7 @@ public class PlayTests : GameTest {
         GameObject spinner = Player;
         Rigidbody2D body = spinner.GetComponent<Rigidbody2D>();
         GameObject enemy = Enemies[0];
+        enemy.transform.position = new Vector3(-2, 3, 0);
         enemy.GetComponent<Collider2D>().radius = 0.4f;
         Run("drag " + Pixel(enemy) + " 100 1100");
         Assert.Equal(0f, enemy.GetComponent<Rigidbody2D>().velocity.magnitude);
