@@ -70,7 +70,11 @@ public class Enemy : MonoBehaviour {
     public void OnHit(Vector2 direction)
     {
         // Only the hit that brings Hits to exactly 0 kills and pays 3 coins. Every other hit pays
-        // 1.
+        // 1, and a dying enemy takes no more hits.
+        if (Hits <= 0)
+        {
+            return;
+        }
         Hits--;
         _rb.AddForce(6f * direction, ForceMode2D.Impulse);
 
@@ -94,6 +98,7 @@ public class Enemy : MonoBehaviour {
     }
 
     public void OnKill() {
+        Hits = 0;
         _enemySprite.DOColor(Color.red, 0.1f);
 
         // Notifies and destroys only after the fade completes, so the enemy stays visible for

@@ -89,14 +89,15 @@ public class FacebookAudienceNetworkController : MonoBehaviour {
         {
         });
 
+        // A close after a click finds the flag cleared and sends nothing more.
         interstitial.InterstitialAdDidClose = (delegate ()
         {
-            isInterstitialLoaded = false;
-
-            if(caller != null)
+            if(caller != null && isInterstitialLoaded)
             {
                 caller.SendMessage("OnInterstitialAdClosed");
             }
+
+            isInterstitialLoaded = false;
         });
 
         // A click is handled like a close: the flag is cleared and the caller gets

@@ -70,7 +70,7 @@ public class FlurryLibrary : MonoBehaviour
 					sessionActive = false;
 				}
 			} else {
-				if (!flurry.CallStatic<bool> ("isSessionActive") && !String.IsNullOrEmpty (apiKey)) {
+				if (!flurry.CallStatic<bool> ("isSessionActive") && !String.IsNullOrEmpty (apiKey) && activity != null) {
 					flurry.CallStatic ("onStartSession", activity);
 				}
 			}

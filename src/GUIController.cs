@@ -119,7 +119,10 @@ public class GUIController : MonoBehaviour
 		WWW w = new WWW ("http://storelink.example/fidgetstorelink.txt");
 		yield return w;
 
-		_playStoreLink = w.text;
+		if (string.IsNullOrEmpty (w.error))
+		{
+			_playStoreLink = w.text;
+		}
 	}
 
 	public void On1Point(Vector3 where)

@@ -125,7 +125,6 @@ public class GameController : MonoBehaviour {
             // still alive.
             if (_currentSpinner != null) {
                 OnProgressMap();
-                SpawnRandomEnemies();
             }
             _checkingEnemies = false;
         }

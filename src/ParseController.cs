@@ -31,10 +31,10 @@ public class ParseController : MonoBehaviour {
                 Debug.LogError("Parse error: " + t.Exception.Message);
             } else {
                 ParseObject result = t.Result;
-                _completed = true;
                 _showCross = result.Get<bool>("cross_show");
                 _crossText = result.Get<string>("cross_text");
                 _crossUrl = result.Get<string>("cross_url");
+                _completed = true;
             }
         });
     }

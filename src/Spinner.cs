@@ -45,17 +45,17 @@ public class Spinner : MonoBehaviour {
                     _lastHitPoint = hit.point;
                     _targetRigidbody = hitRigidBody;
                     _hasHit = true;
+                    _moveTimer = 0f;
                 }
             } else if (Input.GetMouseButton(0)) {            
                 if (_hasHit) {
                     // Velocity is eased over 0.1 s toward the screen-pixel movement since the last
                     // frame. It is capped by _maxVelocity only on release.
                     Vector2 vec = ((Vector2) Input.mousePosition - _lastPosition) / 1f;
-                    DOTween.To(() => _targetRigidbody.velocity, x => _targetRigidbody.velocity = x, vec, 0.1f);
+                    DOTween.To(() => _targetRigidbody.velocity, x => _targetRigidbody.velocity = x, vec, 0.1f).SetTarget(_targetRigidbody);
                     
                     _moveTimer += Time.deltaTime;
-                    // A held drag releases itself after 0.6 s. The timer is reset only when it
-                    // fires, so time from earlier drags adds up.
+                    // A held drag releases itself after 0.6 s. The timer restarts with each drag.
                     if (_moveTimer > 0.6f) {
                         _moveTimer = 0;
                         OnLiftFinger();
@@ -70,9 +70,10 @@ public class Spinner : MonoBehaviour {
     }
 
     public void OnHit() {
-        // Each hit removes 0.1 over 0.1 s, so ten hits empty a full bar. The 0.01 threshold
-        // absorbs float error from repeated subtraction.
-        DOTween.To(() => GUIController.instance._hpSlider.size, x => GUIController.instance._hpSlider.size = x, GUIController.instance._hpSlider.size - 0.1f, 0.1f).OnComplete(() => {
+        // Each hit removes 0.1 over 0.1 s, so ten hits empty a full bar; a hit still running is
+        // completed first. The 0.01 threshold absorbs float error from repeated subtraction.
+        GUIController.instance._hpSlider.DOKill(true);
+        DOTween.To(() => GUIController.instance._hpSlider.size, x => GUIController.instance._hpSlider.size = x, GUIController.instance._hpSlider.size - 0.1f, 0.1f).SetTarget(GUIController.instance._hpSlider).OnComplete(() => {
             if (GUIController.instance._hpSlider.size > 0.4f) {
                 GUIController.instance._hpHandle.DOColor(Color.green, 0.2f);
             } else {
@@ -93,8 +94,9 @@ public class Spinner : MonoBehaviour {
     }
 
     private void OnLiftFinger() {
-        // Speed is capped first. Spin is set to 720 now, and the tween reads that value on its
-        // first update, then eases it to 400 over 0.8 s.
+        // The drag's velocity tweens are stopped and the speed is capped first. Spin is set to 720
+        // now, and the tween reads that value on its first update, then eases it to 400 over 0.8 s.
+        _targetRigidbody.DOKill();
         if (_targetRigidbody.velocity.magnitude > _maxVelocity) {
             _targetRigidbody.velocity = _targetRigidbody.velocity.normalized * _maxVelocity;
         }

@@ -1,15 +1,16 @@
 // Stand-in for the DOTween tweening library: tweens run on the engine's frames in game time.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace DG.Tweening {
     /// <summary>
     /// Reads its start value on its first update, moves to the end over its duration, sets the end
-    /// exactly, then calls back. A tween on a destroyed object stops.
+    /// exactly, then calls back. A tween on a destroyed object stops, as does a killed one.
     /// </summary>
     public class Tweener {
-        readonly UnityEngine.Object target;
+        internal UnityEngine.Object target;
         readonly float duration;
         readonly Action begin;
         readonly Action<float> apply;
@@ -29,7 +30,26 @@ namespace DG.Tweening {
             return this;
         }
 
+        public Tweener SetTarget(UnityEngine.Object target) {
+            this.target = target;
+            return this;
+        }
+
+        /// <summary>
+        /// Stops the tween; one that completes first sets its end value and calls back.
+        /// </summary>
+        internal void Kill(bool complete) {
+            Engine.tweens.Remove(this);
+            if (complete) {
+                apply(1);
+                this.complete?.Invoke();
+            }
+        }
+
         internal void Update(float deltaTime) {
+            if (!Engine.tweens.Contains(this)) {
+                return;
+            }
             if (target is object && target == null) {
                 Engine.tweens.Remove(this);
                 return;
@@ -64,6 +84,12 @@ namespace DG.Tweening {
     }
 
     public static class ShortcutExtensions {
+        public static int DOKill(this Component target, bool complete = false) {
+            List<Tweener> killed = Engine.tweens.FindAll(t => ReferenceEquals(t.target, target));
+            killed.ForEach(t => t.Kill(complete));
+            return killed.Count;
+        }
+
         public static Tweener DOScale(this Transform transform, float endValue, float duration) =>
             Move(transform, () => transform.localScale, v => transform.localScale = v, Vector3.one * endValue, duration);
 

@@ -77,7 +77,7 @@ namespace UnityEngine {
     }
 
     /// <summary>
-    /// A real HTTP GET; the standard http_proxy setting applies.
+    /// A real HTTP GET; the standard HTTP_PROXY setting applies.
     /// </summary>
     public class WWW {
         static readonly HttpClient client = new HttpClient();
@@ -89,6 +89,7 @@ namespace UnityEngine {
 
         public bool isDone => request.IsCompleted;
         public string text => request.IsCompletedSuccessfully ? request.Result : "";
+        public string error => request.IsFaulted ? request.Exception.GetBaseException().Message : null;
     }
 
     public class WaitForSeconds {

@@ -18,7 +18,7 @@ public class PlayTests : GameTest {
     }
 
     [Fact]
-    public void DragFromTheSpinnerFlicksItAndADragElsewhereDoesNothing() {
+    public void DragFromTheSpinnerFlicksItUpToItsTopSpeedAndADragElsewhereDoesNothing() {
         Play();
         GameObject spinner = Player;
         Rigidbody2D body = spinner.GetComponent<Rigidbody2D>();
@@ -29,10 +29,21 @@ public class PlayTests : GameTest {
         Assert.Equal(0f, enemy.GetComponent<Rigidbody2D>().velocity.magnitude);
         Assert.Equal(0f, body.velocity.magnitude);
 
-        Run("drag " + Pixel(spinner) + " " + Pixel(spinner).Split(' ')[0] + " 400");
+        string at = Pixel(spinner);
+        Run("drag " + at + " " + at, "drag " + at + " " + at, "wait 1");
+        Input.Set(true, Camera.main.WorldToScreenPoint(spinner.transform.position));
+        Run("wait 0.4");
+        Assert.Equal(400f, body.angularVelocity);
+        Run("wait 0.3");
+        Assert.True(body.angularVelocity > 400);
+        Input.Set(false, Vector3.zero);
+
+        Run("wait 1", "drag " + at + " " + at.Split(' ')[0] + " 400");
         Assert.True(body.velocity.y > 0);
         Assert.True(body.angularVelocity > 400);
-        Run("wait 1");
+        Run("wait 0.2");
+        Assert.True(body.velocity.magnitude <= spinner.GetComponent<Spinner>()._maxVelocity);
+        Run("wait 0.8");
         Assert.True(spinner.transform.position.y > -2.8f);
         Assert.Equal(400f, body.angularVelocity);
     }
@@ -101,10 +112,12 @@ public class PlayTests : GameTest {
         Gui._hpSlider.size = 0.5f;
         Run("wait 8");
         Assert.All(first, e => Assert.True(e == null));
-        Assert.Equal(8, Enemies.Length);
+        Assert.Empty(Enemies);
         Assert.Equal(0.7f, Gui._hpSlider.size);
         Run("wait 4");
         Assert.Equal(-8f, GameController.instance._map.transform.position.y);
+        Run("wait 1");
+        Assert.Equal(8, Enemies.Length);
 
         GameController.instance._map.transform.position = new Vector3(0, -24, 0);
         Gui._hpSlider.size = 0.85f;
