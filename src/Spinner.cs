@@ -40,10 +40,9 @@ public class Spinner : MonoBehaviour {
                 RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction);
                 // A drag starts only when the press lands on a collider that has a Spinner.
                 if (hit.collider != null && hit.collider.gameObject.GetComponent<Spinner>() != null) {
-                    Rigidbody2D hitRigidBody = hit.rigidbody;
                     _lastPosition = Input.mousePosition;
                     _lastHitPoint = hit.point;
-                    _targetRigidbody = hitRigidBody;
+                    _targetRigidbody = hit.rigidbody;
                     _hasHit = true;
                     _moveTimer = 0f;
                 }
@@ -51,7 +50,7 @@ public class Spinner : MonoBehaviour {
                 if (_hasHit) {
                     // Velocity is eased over 0.1 s toward the screen-pixel movement since the last
                     // frame. It is capped by _maxVelocity only on release.
-                    Vector2 vec = ((Vector2) Input.mousePosition - _lastPosition) / 1f;
+                    Vector2 vec = (Vector2) Input.mousePosition - _lastPosition;
                     DOTween.To(() => _targetRigidbody.velocity, x => _targetRigidbody.velocity = x, vec, 0.1f).SetTarget(_targetRigidbody);
                     
                     _moveTimer += Time.deltaTime;
