@@ -36,8 +36,7 @@ public class AdmobLibrary : MonoBehaviour {
         bannerId = admobBannerIdJose;
         interstitialId = admobInterstitialIdJose;
 
-        float rand = 0;
-        rand = Random.Range(0,1f);
+        float rand = Random.Range(0,1f);
 
         // Picks the ad account. Below 0.2 picks Pelravio, between 0.2 and 0.45 picks Telsanex, and
         // everything else keeps Jose, so the split is roughly 20/25/55. Exactly 0.2 also stays on

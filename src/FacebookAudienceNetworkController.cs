@@ -42,8 +42,7 @@ public class FacebookAudienceNetworkController : MonoBehaviour {
         bannerId = fanBannerIdJose;
         interstitialId = fanInterstitialIdJose;
 
-        float rand = 0;
-        rand = UnityEngine.Random.Range(0, 1f);
+        float rand = UnityEngine.Random.Range(0, 1f);
 
         // Same account split as the AdMob side: below 0.2 picks Pelravio, between 0.2 and 0.45
         // picks Telsanex, and anything else keeps Jose.
