@@ -55,8 +55,8 @@ public class Enemy : MonoBehaviour {
 
                 // The ray uses the direction captured before the 0.2 s turn, so a player who has
                 // moved can be missed. At most 32 hits are read.
-                var hits = Physics2D.RaycastNonAlloc(transform.position, targetDirection, _hits);
-                for (var i = 0; i < hits; i++)
+                var hitCount = Physics2D.RaycastNonAlloc(transform.position, targetDirection, _hits);
+                for (var i = 0; i < hitCount; i++)
                     if (_hits[i].collider.CompareTag("Player"))
                         _hits[i].collider.GetComponent<Spinner>().OnHit();
             });

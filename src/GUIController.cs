@@ -191,13 +191,13 @@ public class GUIController : MonoBehaviour
 
 		_blackOverlay.GetComponent<Image> ().DOFade (0.5f, 0.3f).OnComplete (() => 
 		{
-			GameObject healthUp = Object.Instantiate(_gameOverUpPrefab, _canvas.transform);
-			GameObject healthDown = Object.Instantiate(_gameOverDownPrefab, _canvas.transform);
+			GameObject gameOverUp = Object.Instantiate(_gameOverUpPrefab, _canvas.transform);
+			GameObject gameOverDown = Object.Instantiate(_gameOverDownPrefab, _canvas.transform);
 
-			healthUp.SetActive(true);
-			healthDown.SetActive(true);
+			gameOverUp.SetActive(true);
+			gameOverDown.SetActive(true);
 
-			StartCoroutine(OnGameOverSecondStep(healthUp, healthDown));
+			StartCoroutine(OnGameOverSecondStep(gameOverUp, gameOverDown));
 		});
 	}
 
